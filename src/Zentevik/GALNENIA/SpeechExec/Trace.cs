@@ -390,8 +390,8 @@ namespace Zentevik.GALNENIA.SpeechExec
             if ((ModuleLogger != null) && ModuleLogger.IsDebugEnabled)
             {
                 innerLogStartupInfo();
-                // Passing an exception as the only argument, as RecorderSession does, formats it
-                // into "{0}" only if the format contains that placeholder.
+                // An exception passed as an argument, as RecorderSession does, is formatted into
+                // the format's "{0}".
                 if (args.Length > 0)
                 {
                     ModuleLogger.Debug(string.Format(format, args));

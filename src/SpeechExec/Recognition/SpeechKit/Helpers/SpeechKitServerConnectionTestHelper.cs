@@ -1,11 +1,8 @@
 using Flurl;
 using Flurl.Http;
 using Zentevik.GALNENIA.SpeechExec.Core;
-using SpeechExec.Recognition.Common.Data.Recorder;
 using SpeechExec.Recognition.Common.Data.SpeechKit;
-using SpeechExec.Recognition.Common.Interfaces.Factories;
 using SpeechExec.Recognition.Common.Interfaces.SpeechKit;
-using SpeechExec.Recognition.Common.Parsers.Interfaces;
 using SpeechExec.Recognition.SpeechKit.Models;
 using System;
 using System.Linq;

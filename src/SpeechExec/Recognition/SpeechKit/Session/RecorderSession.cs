@@ -94,7 +94,7 @@ namespace SpeechExec.Recognition.SpeechKit.Session
                 }
                 catch (Exception ex)
                 {
-                    Trace.LogDebug("Could not auto-save SpeechKit document for recovery.", ex);
+                    Trace.LogDebug("Could not auto-save SpeechKit document for recovery. {0}", ex);
                 }
                 finally
                 {
