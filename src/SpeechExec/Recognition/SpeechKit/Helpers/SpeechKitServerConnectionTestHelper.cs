@@ -58,6 +58,11 @@ namespace SpeechExec.Recognition.SpeechKit.Helpers
                     // Connection attempt exceeded 15 seconds and was cancelled.
                     return HandleTimeoutException(agEx);
                 }
+                catch (FlurlHttpException ex) when (timeoutTokenSource.IsCancellationRequested)
+                {
+                    // Flurl.Http wraps the cancellation of the 15-second token in its own exception.
+                    return HandleTimeoutException(ex);
+                }
                 catch (AggregateException exInner)
                 {
                     return HandleOtherExceptions(exInner.InnerException);
@@ -104,9 +109,10 @@ namespace SpeechExec.Recognition.SpeechKit.Helpers
             {
                 var startToken = "<ServiceStatus><Status>";
                 var endToken = "</Status>";
-                // When the start token is missing, IndexOf returns -1, so the start index becomes
-                // the token length minus one.
+                // When the start token is missing, IndexOf returns -1, so the start index falls
+                // below the token length and the response is refused.
                 var startIndex = resp.IndexOf(startToken) + startToken.Length;
+                if (startIndex < startToken.Length) throw new FormatException("The response has no " + startToken);
                 var endIndex = resp.LastIndexOf(endToken);
                 var length = endIndex - startIndex;
 
