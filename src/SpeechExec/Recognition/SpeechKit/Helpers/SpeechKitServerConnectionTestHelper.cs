@@ -71,6 +71,10 @@ namespace SpeechExec.Recognition.SpeechKit.Helpers
                 {
                     return HandleOtherExceptions(ex);
                 }
+                finally
+                {
+                    timeoutTokenSource.Dispose();
+                }
             }
             catch (Exception ex)
             {
