@@ -24,8 +24,7 @@ namespace SpeechExec.Recognition.SpeechKit.Helpers
         public SpeechKitServerConnectionTestResult CheckServerStatus(string serverURL)
         {
             Trace.LogEnter(nameof(SpeechKitServerConnectionTestHelper), nameof(CheckServerStatus));
-            var result = ConnectAndGetSpeechKitServerStatus(serverURL);
-            return result;
+            return ConnectAndGetSpeechKitServerStatus(serverURL);
         }
 
         private SpeechKitServerConnectionTestResult ConnectAndGetSpeechKitServerStatus(string serverURLWithPort)
