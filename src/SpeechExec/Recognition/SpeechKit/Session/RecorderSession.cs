@@ -82,10 +82,10 @@ namespace SpeechExec.Recognition.SpeechKit.Session
                 {
                     // With SpeechKit, autosaving a document for recovery is done with a rotation of 5 documents.
                     const string autoSaveDocument = "document_{0}.recovery";
-                    var documentName = Path.GetDirectoryName(TempRtfFilePath);
+                    var documentFolder = Path.GetDirectoryName(TempRtfFilePath);
                     // The postfix is advanced before the write, so a failed attempt still consumes
                     // its slot. Postfix 3 gives "document_0003.recovery".
-                    var recoveryFileName = Path.Combine(documentName, string.Format(autoSaveDocument, _autoSaveDocumentPostfix++.ToString("D4")));
+                    var recoveryFileName = Path.Combine(documentFolder, string.Format(autoSaveDocument, _autoSaveDocumentPostfix++.ToString("D4")));
 
                     ObjectFactory.GetInstance<IOOperation>().WriteAllText(recoveryFileName, rtfContent);
                     // The first successful write ends the loop; if all five fail, nothing is
