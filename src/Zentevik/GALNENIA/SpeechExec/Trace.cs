@@ -300,10 +300,10 @@ namespace Zentevik.GALNENIA.SpeechExec
             if ((ModuleLogger != null) && ModuleLogger.IsDebugEnabled)
             {
                 innerLogStartupInfo();
-                string args2 = "";
+                string formattedArguments = "";
                 try
                 {
-                    args2 = string.Format(argumentFormat ?? "", args);
+                    formattedArguments = string.Format(argumentFormat ?? "", args);
                 }
                 catch (Exception ex)
                 {
@@ -312,7 +312,7 @@ namespace Zentevik.GALNENIA.SpeechExec
                 try
                 {
                     // ReSharper disable once StringLiteralTypo
-                    ModuleLogger.Debug(ClassName + "." + functionName + "(" + args2 + ")");
+                    ModuleLogger.Debug(ClassName + "." + functionName + "(" + formattedArguments + ")");
                 }
                 catch
                 {
@@ -361,17 +361,17 @@ namespace Zentevik.GALNENIA.SpeechExec
                 innerLogStartupInfo();
                 try
                 {
-                    string args2 = "";
+                    string formattedArguments = "";
                     try
                     {
-                        args2 = string.Format(argumentFormat ?? "", args);
+                        formattedArguments = string.Format(argumentFormat ?? "", args);
                     }
                     catch (Exception ex)
                     {
                         Console.WriteLine(ex.ToString());
                     }
                     // ReSharper disable once StringLiteralTypo
-                    ModuleLogger.Debug(ClassName + "." + functionName + "(" + args2 + ")");
+                    ModuleLogger.Debug(ClassName + "." + functionName + "(" + formattedArguments + ")");
                 }
                 catch
                 {
